@@ -71,7 +71,8 @@ public class GameController : MonoBehaviour, LevelInfo
 		m_nCols = GetMatrixSizeForPack (levelsPack);
 		
 		int currentLevel = PreviewLabs.PlayerPrefs.GetInt( "CurrentLevel", 1 );
-		LoadLevel(GetLevelsPackFolderName(levelsPack) + "/Level" + currentLevel);
+		if( !LoadLevel(GetLevelsPackFolderName(levelsPack) + "/Level" + currentLevel) )
+			CreateLevelAtRun( );
 		m_levelTextMesh.text = "Level: " + currentLevel;
 		m_levelTextMesh1.text = m_levelTextMesh.text;
 		
