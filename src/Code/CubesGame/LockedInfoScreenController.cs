@@ -13,6 +13,7 @@ public class LockedInfoScreenController : MonoBehaviour {
 	{
 		if( Input.GetKeyDown(KeyCode.Escape) )
 		{
+			GameObject.FindGameObjectWithTag("LevelsController").GetComponent<LevelsController>().ContinueFromPausedState();
 			DestroyObject(gameObject);
 		}
 		HandleTouchActions();
