@@ -50,7 +50,7 @@ public class AdsTests : IDisposable
 	public void BarShowsTheOtherAppsNotInstalledAndATapOpensTheLink( )
 	{
 		Assert.Contains( "ads: network initialised", Game.Start( "Menu" ) );
-		string screen = Game.Do( "show" );
+		string screen = Game.Do( "wait 3", "show" );
 		Assert.Contains( "[sudoku] Sudoku Mast..", screen );
 		Assert.Contains( "[wordsearch] Word Search", screen );
 		Assert.Contains( "[marbles] Marbles", screen );

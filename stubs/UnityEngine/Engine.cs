@@ -232,7 +232,7 @@ namespace UnityEngine
 				s_objects.Add( copy );
 			}
 			GameObject root = copies[0];
-			typeof( Transform ).GetField( "m_parent", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( root.transform, null );
+			root.transform.m_parent = null;
 			root.name = source.name + "(Clone)";
 			root.transform.position = position;
 			root.transform.rotation = rotation;

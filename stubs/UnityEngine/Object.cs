@@ -182,7 +182,7 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		Vector3 m_localPosition;
-		Transform m_parent;
+		internal Transform m_parent;
 		internal List<Transform> m_children = new List<Transform>( );
 
 		public Vector3 localScale = Vector3.one;
