@@ -109,19 +109,20 @@ namespace UnityEngine
 					Call( behaviour, "Update" );
 			}
 
+			float now = s_time + 0.0001f;	// what falls due within this frame's time step
 			foreach( Pending invoke in s_invokes.ToArray( ) )
 			{
-				if( invoke.due <= s_time + 0.0001f && s_invokes.Remove( invoke ) && invoke.owner )
+				if( invoke.due <= now && s_invokes.Remove( invoke ) && invoke.owner )
 					Call( invoke.owner, invoke.method );
 			}
 			foreach( Pending routine in s_routines.ToArray( ) )
 			{
-				if( routine.afterFrame < s_frame && routine.due <= s_time + 0.0001f && s_routines.Remove( routine ) && Runs( routine.owner ) )
+				if( routine.afterFrame < s_frame && routine.due <= now && s_routines.Remove( routine ) && Runs( routine.owner ) )
 					Resume( routine );
 			}
 			foreach( Pending destroy in s_destroys.ToArray( ) )
 			{
-				if( destroy.due <= s_time + 0.0001f && s_destroys.Remove( destroy ) )
+				if( destroy.due <= now && s_destroys.Remove( destroy ) )
 					Remove( destroy.target );
 			}
 
@@ -228,7 +229,6 @@ namespace UnityEngine
 			foreach( GameObject copy in copies )
 			{
 				copy.m_prefab = false;
-				copy.m_destroyed = false;
 				s_objects.Add( copy );
 			}
 			GameObject root = copies[0];
