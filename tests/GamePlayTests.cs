@@ -174,6 +174,7 @@ public class GamePlayTests
 		Play( );
 		Game.Do( Stuck );
 		Assert.Contains( "share: Playing awesome puzzle game Candy Cubes", Game.Do( "tap ShareButton" ) );
+		Assert.Equal( "share", Game.Texture( "ShareButton" ) );
 		Game.Do( "tap MenuButton" );
 		Assert.Equal( "LevelSelection", Engine.sceneName );
 	}

@@ -141,7 +141,6 @@ public class LevelSelectionController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
     }
     void TouchCanceled(Vector3 position)
@@ -150,7 +149,6 @@ public class LevelSelectionController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
     }
 }

@@ -208,7 +208,6 @@ public class LevelStatusScreenController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
     }
     
@@ -219,7 +218,6 @@ public class LevelStatusScreenController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
     }
 

@@ -372,7 +372,6 @@ public class LevelsController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
     }
 
@@ -405,7 +404,6 @@ public class LevelsController : MonoBehaviour {
         for(int i=0; i<objects.Length; i++)
         {
             objects[i].GetComponent<ButtonState>().TouchUp();
-            break;
         }
 
         if(m_button)
