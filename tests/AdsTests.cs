@@ -46,11 +46,15 @@ public class AdsTests : IDisposable
 		m_server.Close( );
 	}
 
+	// TGAds gives up on the list after 10 seconds of frames and on each image after 3
+	const string ListTime = "wait 10";
+	const string ListAndThreeImagesTime = "wait 19";
+
 	[Fact]
 	public void BarShowsTheOtherAppsNotInstalledAndATapOpensTheLink( )
 	{
 		Assert.Contains( "ads: network initialised", Game.Start( "Menu" ) );
-		string screen = Game.Do( "wait 3", "show" );
+		string screen = Game.Do( ListAndThreeImagesTime, "show" );
 		Assert.Contains( "[sudoku] Sudoku Mast..", screen );
 		Assert.Contains( "[wordsearch] Word Search", screen );
 		Assert.Contains( "[marbles] Marbles", screen );
@@ -66,7 +70,7 @@ public class AdsTests : IDisposable
 	{
 		string start = Game.Start( "Menu", true, ( InAppPurchaseIds.GetShared( ).GetNonConsumableInAppPurchaseIdAtIndex( 0 ), 1 ) );
 		Assert.DoesNotContain( "ads:", start );
-		Assert.DoesNotContain( "AppImage", Game.Do( "show" ) );
+		Assert.DoesNotContain( "AppImage", Game.Do( ListTime, "show" ) );
 		Assert.Equal( 0, m_requests );
 	}
 
@@ -74,7 +78,7 @@ public class AdsTests : IDisposable
 	public void WithoutTheServerTheBarIsHiddenAndTheErrorLogged( )
 	{
 		m_server.Stop( );
-		Assert.Contains( "error: Fail Whale!", Game.Start( "Menu" ) );
+		Assert.Contains( "error: Fail Whale!", Game.Start( "Menu" ) + Game.Do( ListTime ) );
 		Assert.DoesNotContain( "AppImage", Game.Do( "show" ) );
 	}
 }
