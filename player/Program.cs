@@ -43,7 +43,9 @@ public static class Program
 		else if( words[0] == "tap" && words.Length == 2 )
 			TapObject( words[1] );
 		else if( words[0] == "swipe" && words.Length == 2 && Number( words[1], out x ) )
-			Swipe( x );
+			Swipe( x, new Vector3( Screen.width / 2f, Screen.height / 2f, 0f ) );
+		else if( words[0] == "swipe" && words.Length == 3 && Number( words[1], out x ) && GameObject.Find( words[2] ) )
+			Swipe( x, Camera.main.WorldToScreenPoint( GameObject.Find( words[2] ).transform.position ) );
 		else if( words[0] == "escape" && words.Length == 1 )
 		{
 			Engine.Frame( m_mouse, key: KeyCode.Escape );
@@ -54,7 +56,7 @@ public static class Program
 		else if( words[0] == "show" && words.Length == 1 )
 			Show( );
 		else
-			Console.WriteLine( "commands: tap NAME | tap X Y | swipe DX | escape | wait SECONDS | show" );
+			Console.WriteLine( "commands: tap NAME | tap X Y | swipe DX [NAME] | escape | wait SECONDS | show" );
 	}
 
 	static bool Number( string word, out float value )
@@ -88,10 +90,10 @@ public static class Program
 		Run( 1f );
 	}
 
-	// Press at the middle of the screen, move dx pixels over several frames, release
-	static void Swipe( float dx )
+	// Press at a screen point, move dx pixels over several frames, release
+	static void Swipe( float dx, Vector3 start )
 	{
-		m_mouse = new Vector3( Screen.width / 2f, Screen.height / 2f, 0f );
+		m_mouse = start;
 		Engine.Frame( m_mouse, mouseDown: true );
 		for( int i = 0; i < 10; i++ )
 		{

@@ -58,6 +58,8 @@ public class LevelSelectionTests
 	{
 		Game.Start( "LevelSelection", true, ( "LevelsPack", 1 ) );
 		Transform page = GameObject.Find( "LevelPage2" ).transform;
+		Game.Do( "swipe -150 Button0_1" );
+		Assert.Equal( "LevelSelection", Engine.sceneName );
 		Game.Do( "swipe -300" );
 		Assert.InRange( page.position.x, 5.9f, 6.1f );
 		Game.Do( "swipe -450" );

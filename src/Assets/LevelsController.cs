@@ -266,7 +266,7 @@ public class LevelsController : MonoBehaviour {
                         Application.LoadLevel("LevelPackSelection");
                     }
                 }
-                else if(m_button)
+                else if(m_button && Mathf.Abs(m_touchStartX - position.x)<0.1f)
                 {
                     if(m_button.transform.name=="CreateButton")
                     {
