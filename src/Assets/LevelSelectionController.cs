@@ -50,15 +50,15 @@ public class LevelSelectionController : MonoBehaviour {
 
                 if (Input.GetTouch (i).phase == TouchPhase.Began) 
                 {
-                    TouchDownAt((Vector3)Input.GetTouch(i).position);
+                    TouchDownAt(Input.GetTouch(i).position);
                 }
                 if (Input.GetTouch (i).phase == TouchPhase.Ended) 
                 {
-                    TouchUpAt((Vector3)Input.GetTouch(i).position);
+                    TouchUpAt(Input.GetTouch(i).position);
                 }
                 if (Input.GetTouch (i).phase == TouchPhase.Canceled) 
                 {
-                    TouchCanceled((Vector3)Input.GetTouch(i).position);
+                    TouchCanceled(Input.GetTouch(i).position);
                 }
                 
             }

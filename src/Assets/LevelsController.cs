@@ -172,20 +172,20 @@ public class LevelsController : MonoBehaviour {
             {
                 if (Input.GetTouch (0).phase == TouchPhase.Began) 
                 {
-                    TouchDownAt((Vector3)Input.GetTouch(0).position);
+                    TouchDownAt(Input.GetTouch(0).position);
                 }
                 if (Input.GetTouch (0).phase == TouchPhase.Moved) 
                 {
                     
-                    TouchMovedAt((Vector3)Input.GetTouch(0).position);
+                    TouchMovedAt(Input.GetTouch(0).position);
                 }
                 if (Input.GetTouch (0).phase == TouchPhase.Ended) 
                 {
-                    TouchUpAt((Vector3)Input.GetTouch(0).position);
+                    TouchUpAt(Input.GetTouch(0).position);
                 }
                 if (Input.GetTouch (0).phase == TouchPhase.Canceled) 
                 {
-                    TouchCanceled((Vector3)Input.GetTouch(0).position);
+                    TouchCanceled(Input.GetTouch(0).position);
                 }
                 
             }

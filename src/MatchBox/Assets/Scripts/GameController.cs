@@ -739,7 +739,7 @@ public class GameController : MonoBehaviour, LevelInfo
 				
 				tempBox.m_name 			= "Box_" + i + "_" + j;
 				
-				int tempTypeIndex 	= (int)TGUnityUtilities.RandomNumber( m_minMaterialIndex, m_maxMaterialIndex );
+				int tempTypeIndex 	= TGUnityUtilities.RandomNumber( m_minMaterialIndex, m_maxMaterialIndex );
 				tempBox.m_type 		= (BoxType)tempTypeIndex;
 				
 				tempBox.m_boxGO.renderer.material = new Material( m_materials[tempTypeIndex] );				
