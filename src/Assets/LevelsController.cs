@@ -32,7 +32,6 @@ public class LevelsController : MonoBehaviour {
 
         int countLevelsCompleted = 0;
         int levelsPack = PreviewLabs.PlayerPrefs.GetInt("LevelsPack", 1);
-        int levelNumber = PreviewLabs.PlayerPrefs.GetInt("CurrentLevel", 1);
         if(levelsPack==1)
         {
             countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn5x5", 0);
@@ -282,37 +281,26 @@ public class LevelsController : MonoBehaviour {
                     else
                     {
                         int countLevelsCompleted = 0;
-                        int levelsCompletedIn5X5 = 0;
-                        int levelsCompletedIn7X7 = 0;
-                        int levelsCompletedIn9X9 = 0;
-                        int levelsCompletedIn11X11 = 0;
-                        int levelsCompletedIn13X13 = 0;
                         int levelsPack = PreviewLabs.PlayerPrefs.GetInt("LevelsPack", 1);
-                        int levelNumber = PreviewLabs.PlayerPrefs.GetInt("CurrentLevel", 1);
                         if(levelsPack==1)
                         {
-                            levelsCompletedIn5X5 = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn5x5", 0);
-                            countLevelsCompleted = levelsCompletedIn5X5;
+                            countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn5x5", 0);
                         }
                         else if(levelsPack==2)
                         {
-                            levelsCompletedIn7X7 = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn7x7", 0);
-                            countLevelsCompleted = levelsCompletedIn7X7;
+                            countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn7x7", 0);
                         }
                         else if(levelsPack==3)
                         {
-                            levelsCompletedIn9X9 = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn9x9", 0);
-                            countLevelsCompleted = levelsCompletedIn9X9;
+                            countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn9x9", 0);
                         }
                         else if(levelsPack==4)
                         {
-                            levelsCompletedIn11X11 = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn11x11", 0);
-                            countLevelsCompleted = levelsCompletedIn11X11;
+                            countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn11x11", 0);
                         }
                         else if(levelsPack==5)
                         {
-                            levelsCompletedIn13X13 = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn13x13", 0);
-                            countLevelsCompleted = levelsCompletedIn13X13;
+                            countLevelsCompleted = PreviewLabs.PlayerPrefs.GetInt("LevelsCompletedIn13x13", 0);
                         }
 
                         int currentLevel = System.Convert.ToInt32(m_button.GetComponent<LevelButton>().GetText());
