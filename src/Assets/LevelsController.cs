@@ -20,7 +20,7 @@ public class LevelsController : MonoBehaviour {
 
 
     private bool m_bTrackMouse = false;
-    private float m_xStartX;
+    private float m_startX;
     private GameObject m_button;
     public GameObject m_ratingScreenPrefab;
     private bool m_bPause;
@@ -55,16 +55,16 @@ public class LevelsController : MonoBehaviour {
 
         if(countLevelsCompleted > 20)
         {
-            m_xStartX = m_xStartX - (2 * m_distanceBetweenLevelScreens);
+            m_startX = m_startX - (2 * m_distanceBetweenLevelScreens);
         }
         else if(countLevelsCompleted > 10)
         {
-            m_xStartX = m_xStartX - (m_distanceBetweenLevelScreens);
+            m_startX = m_startX - (m_distanceBetweenLevelScreens);
         }
 
         for(int i=0; i<m_levelImages.Length; i++)
         {
-            m_levelImages[i].transform.position = new Vector3(m_xStartX + (m_distanceBetweenLevelScreens*i), m_levelImages[i].transform.position.y, m_levelImages[i].transform.position.z);
+            m_levelImages[i].transform.position = new Vector3(m_startX + (m_distanceBetweenLevelScreens*i), m_levelImages[i].transform.position.y, m_levelImages[i].transform.position.z);
 
             GameObject image1 = m_levelImages[i].transform.Find("Button1").gameObject;
             GameObject image2 = m_levelImages[i].transform.Find("Button2").gameObject;
@@ -366,9 +366,9 @@ public class LevelsController : MonoBehaviour {
     void CheckClick(int nearestIndex, Vector3 clickPosition)
     {
         Debug.Log("index selected = " + nearestIndex);
-        GameObject imageScheck = m_levelImages[nearestIndex];
-        clickPosition.z = imageScheck.transform.position.z;
-        if(imageScheck.transform.renderer.bounds.Contains(clickPosition))
+        GameObject nearestImage = m_levelImages[nearestIndex];
+        clickPosition.z = nearestImage.transform.position.z;
+        if(nearestImage.transform.renderer.bounds.Contains(clickPosition))
         {
             Debug.Log("Clicked on index: " + nearestIndex);
         }

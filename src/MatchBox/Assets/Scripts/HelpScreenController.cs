@@ -23,8 +23,8 @@ public class HelpScreenController : MonoBehaviour {
 			tempGO = GameObject.FindGameObjectWithTag("MenuController");
 			if( tempGO )
 			{
-				MenuController tempGC = tempGO.GetComponent<MenuController>();
-				tempGC.ContinueFromPausedState( );
+				MenuController tempMC = tempGO.GetComponent<MenuController>();
+				tempMC.ContinueFromPausedState( );
 			}
 			
 			DestroyObject( gameObject, 0.1f );
@@ -117,8 +117,8 @@ public class HelpScreenController : MonoBehaviour {
 						tempGO = GameObject.FindGameObjectWithTag("MenuController");
 						if( tempGO )
 						{
-							MenuController tempGC = tempGO.GetComponent<MenuController>();
-							tempGC.ContinueFromPausedState( );
+							MenuController tempMC = tempGO.GetComponent<MenuController>();
+							tempMC.ContinueFromPausedState( );
 						}
 						
 						DestroyObject( gameObject, 0.1f );
